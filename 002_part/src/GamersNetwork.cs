@@ -96,7 +96,10 @@ public class GamersNetwork : SingletonMonoBehaviour<GamersNetwork>, IGamersNetwo
 		{
 			if( pair.Value._reportPercentValueLater >= 0 )
 			{
-				ReportAchievement( pair.Value, pair.Value._reportPercentValueLater );
+				// Taken off first, so it is compared with the in-flight or confirmed value, not with itself.
+				float percent = pair.Value._reportPercentValueLater;
+				pair.Value._reportPercentValueLater = -1;
+				ReportAchievement( pair.Value, percent );
 			}
 		}
 	}

@@ -198,7 +198,7 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
             {
                 foreach (var link in links)
                 {
-                    if (link.linkType != BridgeLinkType.Wood)
+                    if (link.linkType != BridgeLinkType.eWood)
                     {
                         onlyWoodUsed = false;
                     }
@@ -332,13 +332,13 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
     {
         switch (type)
         {
-        case BridgeLinkType.Wood:
+        case BridgeLinkType.eWood:
             return WoodLinksAvailable;
-        case BridgeLinkType.Steel:
+        case BridgeLinkType.eSteel:
             return SteelLinksAvailable;
-        case BridgeLinkType.Cable:
+        case BridgeLinkType.eCable:
             return CableLinksAvailable;
-        case BridgeLinkType.Concrete:
+        case BridgeLinkType.eConcrete:
             return ConcreteLinksAvailable;
         default:
             // Unknown link types fall back to the wood limit.
@@ -373,19 +373,19 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
     private bool _CheckLinkCountsLimits(BridgeLinkCounter counts)
     {
         // A count equal to the limit is allowed; only exceeding it fails.
-        if (counts[BridgeLinkType.Wood] > WoodLinksAvailable)
+        if (counts[BridgeLinkType.eWood] > WoodLinksAvailable)
         {
             return false;
         }
-        if (counts[BridgeLinkType.Steel] > SteelLinksAvailable)
+        if (counts[BridgeLinkType.eSteel] > SteelLinksAvailable)
         {
             return false;
         }
-        if (counts[BridgeLinkType.Cable] > CableLinksAvailable)
+        if (counts[BridgeLinkType.eCable] > CableLinksAvailable)
         {
             return false;
         }
-        if (counts[BridgeLinkType.Concrete] > ConcreteLinksAvailable)
+        if (counts[BridgeLinkType.eConcrete] > ConcreteLinksAvailable)
         {
             return false;
         }

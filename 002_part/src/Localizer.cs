@@ -46,12 +46,13 @@ public abstract class Localizer : SingletonMonoBehaviour<Localizer> {
     private Dictionary<string, LanguageImplementation> _languages = new Dictionary<string, LanguageImplementation>();
 
     public virtual bool SetLanguage(string languageID) {
-        _currentLanguage = GetLanguageImplementation(languageID);
-        if(_currentLanguage == null) {
+        LanguageImplementation language = GetLanguageImplementation(languageID);
+        if(language == null) {
             Debug.LogError("Language with ID '" + languageID + "' does not exist");
             return false;
         }
         
+        _currentLanguage = language;
         return true;
     }
 

@@ -88,7 +88,7 @@ public class TraceEffectEmitter : MonoBehaviour {
         for (emission = 0; emission < numberOfEmissions; emission++) {
             currentEmitTime += timePerEmission;
             float t = currentEmitTime / elapsedTime;
-            Emit(currentPosition + movedDistance * t);
+            Emit(_lastPosition + movedDistance * t);
         }
 
         _timeSinceLastEmission -= numberOfEmissions * timePerEmission;
@@ -117,7 +117,7 @@ public class TraceEffectEmitter : MonoBehaviour {
         for (emission = 0; emission < numberOfEmissions; emission++) {
             currentEmitWay += wayPerEmission;
             float t = currentEmitWay / distanceMoved;
-            Emit(currentPosition + distanceMovedVec * t);
+            Emit(_lastPosition + distanceMovedVec * t);
         }
         
         _wayTravelledSinceLastEmission -= numberOfEmissions * wayPerEmission;

@@ -1,0 +1,4 @@
+public enum ChecksumType {
+    Adler32,
+    CRC32
+}

@@ -1,0 +1,5 @@
+public enum GamersNetworkError {
+	Success,
+	UnsupportedPlatform,
+	NotAvailable,
+}
