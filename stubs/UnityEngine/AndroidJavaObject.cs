@@ -5,7 +5,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         private readonly object _wrapped;
 
@@ -20,11 +20,6 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args)
         {
             return Convert<T>(_wrapped.GetType().GetMethod(methodName, Members).Invoke(_wrapped, args));
-        }
-
-        public void Call(string methodName, params object[] args)
-        {
-            _wrapped.GetType().GetMethod(methodName, Members).Invoke(_wrapped, args);
         }
 
         public T Get<T>(string fieldName)
@@ -45,10 +40,6 @@ namespace UnityEngine
                 return (T)(object)new AndroidJavaObject(value);
             }
             return (T)System.Convert.ChangeType(value, typeof(T));
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -73,10 +73,6 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (type.IsInstanceOfType(gameObject))
-                {
-                    result.Add(gameObject);
-                }
                 foreach (Component component in gameObject._components)
                 {
                     if (type.IsInstanceOfType(component))
@@ -374,7 +370,7 @@ namespace UnityEngine
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField), false))
-                        && !field.IsInitOnly && (field.Attributes & FieldAttributes.NotSerialized) == 0;
+                        && !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false);
                     object value;
                     if (serialized && TryCopy(field.GetValue(source), map, out value))
                     {

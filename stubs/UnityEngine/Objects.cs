@@ -78,22 +78,6 @@ namespace UnityEngine
             Destroy(obj);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return Engine.FindComponents(type).ToArray();
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            List<Object> found = Engine.FindComponents(type);
-            return found.Count > 0 ? found[0] : null;
-        }
-
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             return Engine.FindComponents(typeof(T)).ConvertAll(o => (T)o).ToArray();
@@ -101,7 +85,8 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
+            T[] found = FindObjectsOfType<T>();
+            return found.Length > 0 ? found[0] : null;
         }
     }
 
@@ -113,10 +98,6 @@ namespace UnityEngine
         private readonly Transform _transform;
 
         public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -318,43 +299,14 @@ namespace UnityEngine
         {
             return Engine.StartCoroutine(this, routine);
         }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
-        }
     }
 
     public class Transform : Component, IEnumerable
     {
         private Vector3 _localPosition = Vector3.zero;
         private Quaternion _localRotation = Quaternion.identity;
-        private Vector3 _localScale = Vector3.one;
         private Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
-
-        public Vector3 localPosition
-        {
-            get { return _localPosition; }
-            set { _localPosition = value; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return _localRotation; }
-            set { _localRotation = value; }
-        }
-
-        public Vector3 localScale
-        {
-            get { return _localScale; }
-            set { _localScale = value; }
-        }
-
-        public Vector3 lossyScale
-        {
-            get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
-        }
 
         public Vector3 position
         {
@@ -370,19 +322,17 @@ namespace UnityEngine
 
         public Matrix4x4 localToWorldMatrix
         {
-            get { return Matrix4x4.TRS(position, rotation, lossyScale); }
+            get { return Matrix4x4.TRS(position, rotation, Vector3.one); }
         }
 
-        public Vector3 TransformPoint(Vector3 point)
+        Vector3 TransformPoint(Vector3 point)
         {
-            return position + rotation * Vector3.Scale(lossyScale, point);
+            return position + rotation * point;
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        Vector3 InverseTransformPoint(Vector3 point)
         {
-            Vector3 local = Quaternion.Inverse(rotation) * (point - position);
-            Vector3 scale = lossyScale;
-            return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
+            return Quaternion.Inverse(rotation) * (point - position);
         }
 
         /// <summary>Setting the parent keeps the world position and rotation.</summary>
@@ -410,11 +360,6 @@ namespace UnityEngine
         public Transform root
         {
             get { return _parent == null ? this : _parent.root; }
-        }
-
-        public int childCount
-        {
-            get { return _children.Count; }
         }
 
         public Transform GetChild(int index)
@@ -463,7 +408,6 @@ namespace UnityEngine
             Transform source = (Transform)original;
             _localPosition = source._localPosition;
             _localRotation = source._localRotation;
-            _localScale = source._localScale;
         }
     }
 
@@ -515,11 +459,6 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent)
         {
             types = new[] { requiredComponent };
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            types = new[] { requiredComponent, requiredComponent2 };
         }
     }
 

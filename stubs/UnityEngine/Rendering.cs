@@ -9,17 +9,12 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
+        SolidColor = 2
     }
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGB24 = 3
     }
 
     public class Texture : Object
@@ -46,18 +41,12 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         private readonly Color[] _pixels;
-        private readonly TextureFormat _format;
 
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
             this.width = width;
             this.height = height;
-            _format = format;
             _pixels = new Color[width * height];
-        }
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
-        {
         }
 
         /// <summary>Copies a block of the active render texture to destX, destY of this texture.</summary>
@@ -93,27 +82,21 @@ namespace UnityEngine
 
         public byte[] EncodeToPNG()
         {
-            bool alpha = _format != TextureFormat.RGB24;
-            int channels = alpha ? 4 : 3;
-            byte[] data = new byte[width * height * channels];
+            byte[] data = new byte[width * height * 3];
             for (int y = 0; y < height; y++)
             {
                 for (int x = 0; x < width; x++)
                 {
                     // PNG rows run top to bottom.
                     Color c = _pixels[(height - 1 - y) * width + x];
-                    int i = (y * width + x) * channels;
+                    int i = (y * width + x) * 3;
                     data[i] = (byte)Mathf.RoundToInt(Mathf.Clamp01(c.r) * 255);
                     data[i + 1] = (byte)Mathf.RoundToInt(Mathf.Clamp01(c.g) * 255);
                     data[i + 2] = (byte)Mathf.RoundToInt(Mathf.Clamp01(c.b) * 255);
-                    if (alpha)
-                    {
-                        data[i + 3] = (byte)Mathf.RoundToInt(Mathf.Clamp01(c.a) * 255);
-                    }
                 }
             }
             MemoryStream stream = new MemoryStream();
-            new ImageWriter().WritePng(data, width, height, alpha ? ColorComponents.RedGreenBlueAlpha : ColorComponents.RedGreenBlue, stream);
+            new ImageWriter().WritePng(data, width, height, ColorComponents.RedGreenBlue, stream);
             return stream.ToArray();
         }
     }
