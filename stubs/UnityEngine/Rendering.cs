@@ -74,20 +74,14 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>The pixels, bottom row first.</summary>
-        public Color[] GetPixels()
-        {
-            return (Color[])_pixels.Clone();
-        }
-
-        public byte[] EncodeToPNG()
+        /// <summary>Stand-in only: the pixels as RGB bytes, top row first, as image files hold them.</summary>
+        internal byte[] _GetRGBTopRowFirst()
         {
             byte[] data = new byte[width * height * 3];
             for (int y = 0; y < height; y++)
             {
                 for (int x = 0; x < width; x++)
                 {
-                    // PNG rows run top to bottom.
                     Color c = _pixels[(height - 1 - y) * width + x];
                     int i = (y * width + x) * 3;
                     data[i] = (byte)Mathf.RoundToInt(Mathf.Clamp01(c.r) * 255);
@@ -95,8 +89,13 @@ namespace UnityEngine
                     data[i + 2] = (byte)Mathf.RoundToInt(Mathf.Clamp01(c.b) * 255);
                 }
             }
+            return data;
+        }
+
+        public byte[] EncodeToPNG()
+        {
             MemoryStream stream = new MemoryStream();
-            new ImageWriter().WritePng(data, width, height, ColorComponents.RedGreenBlue, stream);
+            new ImageWriter().WritePng(_GetRGBTopRowFirst(), width, height, ColorComponents.RedGreenBlue, stream);
             return stream.ToArray();
         }
     }
