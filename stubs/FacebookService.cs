@@ -8,19 +8,30 @@ public static class FacebookService
 
 	public class Post
 	{
-		public string link, name, caption, description, message, picture;
+		public string link;
+		public string name;
+		public string caption;
+		public string description;
+		public string message;
+		public string picture;
 		public byte[] photo;
-		internal int postedInFrame;
-		internal bool fails;
+		private int _postedInFrame;
+		private bool _fails;
 		private State _state = State.Waiting;
+
+		internal Post(int postedInFrame, bool fails)
+		{
+			_postedInFrame = postedInFrame;
+			_fails = fails;
+		}
 
 		/// <summary>Waiting in the frame it was posted in; from the next frame on, the answer.</summary>
 		public State state
 		{
 			get
 			{
-				if (_state == State.Waiting && Time.frameCount > postedInFrame) {
-					_state = fails ? State.Failed : State.Succeeded;
+				if (_state == State.Waiting && Time.frameCount > _postedInFrame) {
+					_state = _fails ? State.Failed : State.Succeeded;
 				}
 				return _state;
 			}
@@ -42,10 +53,14 @@ public static class FacebookService
 
 	public static Post PostFeed(string link, string name, string caption, string description, string message, string picture, byte[] photo)
 	{
-		Post post = new Post {
-			link = link, name = name, caption = caption, description = description, message = message, picture = picture,
-			photo = photo, postedInFrame = Time.frameCount, fails = failing
-		};
+		Post post = new Post(Time.frameCount, failing);
+		post.link = link;
+		post.name = name;
+		post.caption = caption;
+		post.description = description;
+		post.message = message;
+		post.picture = picture;
+		post.photo = photo;
 		posts.Add(post);
 		return post;
 	}

@@ -5,7 +5,6 @@ using UnityEngine;
 
 public enum OpenFeintOrientation
 {
-	OPENFEINT_PORTRAIT_ORIENTATION,
 	OPENFEINT_LANDSCAPE_ORIENTATION,
 }
 

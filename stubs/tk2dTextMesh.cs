@@ -12,14 +12,11 @@ public class tk2dTextMesh : MonoBehaviour
 	public string committedText = "";
 	/// <summary>Stand-in only: the colour of the last Commit.</summary>
 	public Color committedColor = Color.white;
-	/// <summary>Stand-in only: how many times Commit ran.</summary>
-	public int commitCount;
 
 	public void Commit()
 	{
 		string t = text ?? "";
 		committedText = t.Length > maxChars ? t.Substring(0, maxChars) : t;
 		committedColor = color;
-		commitCount++;
 	}
 }

@@ -44,6 +44,14 @@ public class LevelTests : EngineTest
         return new BridgeLinkSaveData(type, new Vector2(x1, y1), new Vector2(x2, y2));
     }
 
+    // Links go in as the player builds them: through the building UI, which the level guards.
+    void Build(params BridgeLinkSaveData[] links)
+    {
+        foreach (var link in links)
+            bridge.AddBuildingUILink(link);
+        Assert.True(bridge.CommitBuildingUI());
+    }
+
     void ScoreFactors(float levelBase, float perMoneyLeft, float truckBase, float truckPerMoneyLeft)
     {
         bridge.Score_LevelBase = levelBase; bridge.Score_PerMoneyLeft = perMoneyLeft; bridge.Score_LevelPerTotalMoney = 0;
@@ -55,25 +63,25 @@ public class LevelTests : EngineTest
     {
         level.MoneyTotalAvailable = 1000;
         level.WoodLinksAvailable = 2;
-        bridge.AddLink(Link(BridgeLinkType.eWood, 0, 0, 3, 4));
+        Build(Link(BridgeLinkType.eWood, 0, 0, 3, 4));
         Assert.Equal(500, level.MoneyLeft);
         Assert.Equal(1, level.GetLinkCount(BridgeLinkType.eWood));
 
-        bridge.AddBuildingUILink(Link(BridgeLinkType.eWood, 0, 0, 0, 5));
-        Assert.Equal(0, level.MoneyLeftIncludingBuildingUI);
-        Assert.True(level.CanBuildCurrentBuildingUI());
-        bridge.AddBuildingUILink(Link(BridgeLinkType.eSteel, 0, 0, 0, 0.01f));
-        Assert.False(bridge.CommitBuildingUI());
-
-        bridge.ClearBuildingUI();
         bridge.AddBuildingUILink(Link(BridgeLinkType.eWood, 0, 0, 0, 1));
         bridge.AddBuildingUILink(Link(BridgeLinkType.eWood, 0, 0, 1, 0));
         Assert.Equal(300, level.MoneyLeftIncludingBuildingUI);
-        Assert.False(level.CanBuildCurrentBuildingUI());
+        Assert.False(bridge.CommitBuildingUI());
+        Assert.Equal(500, level.MoneyLeft);
         level.WoodLinksAvailable = 3;
         Assert.True(bridge.CommitBuildingUI());
         Assert.Equal(300, level.MoneyLeft);
         Assert.Equal(3, level.GetLinkCount(BridgeLinkType.eWood));
+
+        bridge.AddBuildingUILink(Link(BridgeLinkType.eSteel, 0, 0, 0, 1.5f));
+        Assert.Equal(0, level.MoneyLeftIncludingBuildingUI);
+        Assert.True(level.CanBuildCurrentBuildingUI());
+        bridge.AddBuildingUILink(Link(BridgeLinkType.eSteel, 0, 0, 0, 0.01f));
+        Assert.False(bridge.CommitBuildingUI());
     }
 
     [Fact]
@@ -92,9 +100,8 @@ public class LevelTests : EngineTest
     public void AccomplishedLevelReportsItsAchievements()
     {
         var t = BridgeLinkType.eWood;
-        foreach (var l in new[] { Link(t, -4, 0, 0, 0), Link(t, -2, 3, -4, 0), Link(t, -2, 3, 0, 0), Link(t, 4, 0, 0, 0), Link(t, 4, 0, 2, 3), Link(t, 2, 3, 0, 0), Link(t, -2, 3, 2, 3) })
-            bridge.AddLink(l);
         level.MoneyTotalAvailable = 14644;
+        Build(Link(t, -4, 0, 0, 0), Link(t, -2, 3, -4, 0), Link(t, -2, 3, 0, 0), Link(t, 4, 0, 0, 0), Link(t, 4, 0, 2, 3), Link(t, 2, 3, 0, 0), Link(t, -2, 3, 2, 3));
         bridge.isBridgeIntact = false;
         ScoreFactors(150000, 0, 0, 0);
         level.NotifyLevelAccomplished(2);
@@ -111,7 +118,7 @@ public class LevelTests : EngineTest
         Assert.Equal(100, achievements.CarLandRegion0.percent);
 
         LevelLoader.Instance.LoadLevel(0, 0);
-        bridge.AddLink(Link(BridgeLinkType.eSteel, 0, 0, 1, 1));
+        Build(Link(BridgeLinkType.eSteel, 0, 0, 1, 1));
         level.NotifyLevelAccomplished(1);
         Assert.Equal(100, achievements.FirstLevelNotBuiltForRequirements.percent);
     }
@@ -137,7 +144,7 @@ public class LevelTests : EngineTest
         mesh.maxChars = 32;
         label.AddComponent<MoneyLabel>();
         level.MoneyTotalAvailable = 1000;
-        bridge.AddLink(Link(BridgeLinkType.eWood, 0, 0, 0, 10));
+        Build(Link(BridgeLinkType.eWood, 0, 0, 0, 10));
         Engine.Frame();
         Assert.Equal("Budget: 1000/1000", mesh.committedText);
         Assert.Equal(Color.black, mesh.committedColor);

@@ -40,29 +40,9 @@ public class BridgeController : SingletonMonoBehaviour<BridgeController>
         return new List<BridgeLinkSaveData>(_links);
     }
 
-    public void AddLink(BridgeLinkSaveData link)
-    {
-        _links.Add(link);
-        _BridgeChanged();
-    }
-
-    public void RemoveLink(BridgeLinkSaveData link)
-    {
-        if (_links.Remove(link))
-        {
-            _BridgeChanged();
-        }
-    }
-
     public void AddBuildingUILink(BridgeLinkSaveData link)
     {
         _buildingUILinks.Add(link);
-        _BridgeChanged();
-    }
-
-    public void ClearBuildingUI()
-    {
-        _buildingUILinks.Clear();
         _BridgeChanged();
     }
 

@@ -7,6 +7,4 @@ public interface IGamersNetworkImplementation : IGamersNetworkReporter {
 	string GetImplementationID( GamersNetworkImplementationIDs implementationIDs );
 	GamersNetworkError LoadAchievements();
 	void CalledEverySecond();
-	bool IsPlayerAuthenticated();
-	void DeInitialize();
 }

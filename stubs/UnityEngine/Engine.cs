@@ -369,8 +369,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField), false))
-                        && !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false);
+                    bool serialized = field.IsPublic && !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false);
                     object value;
                     if (serialized && TryCopy(field.GetValue(source), map, out value))
                     {

@@ -52,11 +52,6 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static Object Instantiate(Object original)
         {
             return Cloner.Instantiate(original, false, Vector3.zero, Quaternion.identity);
@@ -197,23 +192,23 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> result = new List<T>();
-            _CollectInChildren(result, includeInactive);
+            _CollectInChildren(result);
             return result.ToArray();
         }
 
-        void _CollectInChildren<T>(List<T> result, bool includeInactive)
+        void _CollectInChildren<T>(List<T> result)
         {
-            if (!includeInactive && !activeInHierarchy)
+            if (!activeInHierarchy)
             {
                 return;
             }
             result.AddRange(GetComponents<T>());
             foreach (Transform child in _transform)
             {
-                child.gameObject._CollectInChildren(result, includeInactive);
+                child.gameObject._CollectInChildren(result);
             }
         }
 
@@ -261,11 +256,9 @@ namespace UnityEngine
             get { return GetComponent<Animation>(); }
         }
 
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
         public void SendMessage(string methodName, object value = null) { _gameObject.SendMessage(methodName, value); }
 
         /// <summary>Copies what the engine itself keeps of a component when it is instantiated.</summary>
@@ -387,11 +380,6 @@ namespace UnityEngine
             rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
         }
 
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position);
-        }
-
         /// <summary>Moves along the object's own axes.</summary>
         public void Translate(Vector3 translation)
         {
@@ -462,16 +450,7 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
-    }
-
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -481,7 +460,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
     }
 }

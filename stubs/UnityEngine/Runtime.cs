@@ -13,10 +13,8 @@ namespace UnityEngine
         internal static double _time;
         internal static double _realtime;
 
-        public static float time { get { return (float)_time; } }
-        public static float deltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return (float)_realtime; } }
-        public static float fixedDeltaTime { get; set; }
+        public static float fixedDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
 
         static Time()
@@ -26,7 +24,6 @@ namespace UnityEngine
 
         internal static void _Advance(float seconds)
         {
-            deltaTime = seconds;
             fixedDeltaTime = seconds;
             _time += seconds;
             _realtime += seconds;
@@ -37,7 +34,6 @@ namespace UnityEngine
         {
             _time = 0;
             _realtime = 0;
-            deltaTime = 0;
             fixedDeltaTime = 0.02f;
             frameCount = 0;
         }
