@@ -7,6 +7,7 @@ public class GamersNetworkTests : EngineTest
     class FailingService : GamersNetwork
     {
         public void Fail(string id) { _callbacks.reportAchievementFailed(id); }
+        public void FailLoading() { _callbacks.achievementsLoadingFailed(); }
     }
 
     public GamersNetworkTests() { ResetService(); }
@@ -108,5 +109,12 @@ public class GamersNetworkTests : EngineTest
         Assert.Equal(70, a.percent);
         for (int i = 0; i < 4; i++) Engine.Frame(1);
         Assert.Equal(70, OpenFeintFacade.achievements[0].percentComplete);
+
+        // A failed load holds reports back until the timer loads again.
+        net.FailLoading();
+        a.Report(90);
+        Assert.Equal(70, OpenFeintFacade.achievements[0].percentComplete);
+        for (int i = 0; i < 4; i++) Engine.Frame(1);
+        Assert.Equal(90, OpenFeintFacade.achievements[0].percentComplete);
     }
 }

@@ -76,6 +76,15 @@ public class GfxTests : EngineTest
         // Per time: 0, 0 | 1.25, 2.5 | 3.25, 4; per way: 1, 2 | 3, 4.
         float[] xs = { 0, 0, 1, 1.25f, 2, 2.5f, 3, 3.25f, 4, 4 };
         Assert.Equal(xs, Object.FindObjectsOfType<PoolableObject>().Select(o => o.transform.position.x).OrderBy(x => x));
+
+        // The emitter's own offset turns with it, and its position is not added twice.
+        emitter.transformPosition = true;
+        emitter.emitPosition = new Vector3(1, 0, 0);
+        emitter.transform.rotation = Quaternion.Euler(0, 0, 90);
+        emitter.transform.position = new Vector3(5, 0, 0);
+        Engine.Frame(0.5f);
+        var turned = Object.FindObjectsOfType<PoolableObject>().Select(o => o.transform.position).Where(p => p.y > 0.5f);
+        Assert.Equal(new[] { 4.5f, 5, 5 }, turned.Select(p => (float)System.Math.Round(p.x, 4)).OrderBy(x => x));
     }
 
     [Fact]

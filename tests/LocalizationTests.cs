@@ -43,7 +43,7 @@ public class LocalizationTests : EngineTest
 
     [Theory]
     [InlineData("language = \"German\"", "English", "en", "German")]
-    [InlineData("language = French", "German", "de", "English")]
+    [InlineData("language = French", "German", "de", "German")]
     [InlineData(null, "German", "en", "German")]
     [InlineData(null, "", "de-DE", "German")]
     public void SelectorTakesConfigThenPlayerPrefThenSystemLanguage(string cfg, string pref, string os, string expected)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -93,6 +94,19 @@ public class SaveDataTests : EngineTest
         Assert.False(cfg.Get("missing", ref s));
         Assert.False(cfg.Get("broken", ref i));
         Assert.False(cfg.Get("broken", ref f));
+
+        // A later line wins, and a comma-decimal locale still reads dots.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            cfg = new CfgParser("scale = 1.5\nscale = 2.5");
+            Assert.True(cfg.Get("scale", ref f) && f == 2.5f);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CfgParser {
 
@@ -15,7 +16,7 @@ public class CfgParser {
 
         for (int lineIndex = 0; lineIndex < lineCount; lineIndex++) {
             string line = lines[lineIndex];
-            string[] keyAndValue = line.Split('=');
+            string[] keyAndValue = line.Split(new char[] {'='}, 2);
             if (keyAndValue.GetLength(0) != 2) {
                 continue;
             }
@@ -24,7 +25,7 @@ public class CfgParser {
             if(val.StartsWith("\"")) {
                 val = val.Substring(1, val.Length - 2);
             }
-            _entries.Add(key, val);
+            _entries[key] = val;
         }
     }
 
@@ -72,7 +73,7 @@ public class CfgParser {
         try {
             string txt = _entries[id];
             float fVal;
-            if (!float.TryParse(txt, out fVal)) {
+            if (!float.TryParse(txt, NumberStyles.Float, CultureInfo.InvariantCulture, out fVal)) {
                 return false;
             }
 

@@ -35,6 +35,9 @@ public class ConfigurableLocalizer : Localizer, IInitializable {
         base.Awake();
 
         Initialize();
+        if (localisations.Length == 0) {
+            return;
+        }
 
         if ((currentLanguage == null) || 
             (currentLanguage.Trim().Length == 0)) {

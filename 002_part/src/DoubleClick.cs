@@ -17,7 +17,9 @@ public class DoubleClick {
             doubleClick = (now - previousClickTime) <= thresholdTime;
         }
 
-        if(!doubleClick) {
+        if(doubleClick) {
+            Reset();
+        } else {
             previousClickTime = now;
         }
 

@@ -92,6 +92,11 @@ public class GamersNetwork : SingletonMonoBehaviour<GamersNetwork>, IGamersNetwo
 	/// </summary>
 	private void _ReportWaitingAchievements()
 	{
+		// A failed load is tried again, since achievement reports wait for it.
+		if( _isPlayerAuthenticated && !_achievementsLoaded )
+		{
+			_implementation.LoadAchievements();
+		}
 		foreach( KeyValuePair<string, GamersNetworkAchievement> pair in _achievements )
 		{
 			if( pair.Value._reportPercentValueLater >= 0 )
@@ -127,8 +132,12 @@ public class GamersNetwork : SingletonMonoBehaviour<GamersNetwork>, IGamersNetwo
 			return GamersNetworkError.Success;
 		}
 		
-		this._leaderboards = new Dictionary<string, GamersNetworkLeaderboard>();
-		this._achievements = new Dictionary<string, GamersNetworkAchievement>();
+		// A retry keeps what was registered and queued before.
+		if( this._leaderboards == null )
+		{
+			this._leaderboards = new Dictionary<string, GamersNetworkLeaderboard>();
+			this._achievements = new Dictionary<string, GamersNetworkAchievement>();
+		}
 		this._implementation = GetImplementation();
 		if( this._implementation == null )
 		{
@@ -361,12 +370,11 @@ public class GamersNetwork : SingletonMonoBehaviour<GamersNetwork>, IGamersNetwo
 	}
 	
 	/// <summary>
-	/// Postpones only when initialized and not signed in. Before initialization succeeds it returns
-	/// true.
+	/// Postpones until initialization has succeeded and the player is signed in.
 	/// </summary>
 	private bool _CanReportNow()
 	{
-		if( _isInitialized && !isPlayerAuthenticated )
+		if( !_isInitialized || !isPlayerAuthenticated )
 		{
 			if( logMessages )
 			{
@@ -516,7 +524,7 @@ public class GamersNetwork : SingletonMonoBehaviour<GamersNetwork>, IGamersNetwo
 	private void _OnAchievementsLoadingFailed()
 	{
 		Debug.LogError( "GamersNetwork: Failed to load achievements" );
-		// Leaves reports queued, since ReportAchievement waits for this flag.
+		// Leaves reports queued, since ReportAchievement waits for this flag; the timer loads again.
 		_achievementsLoaded = false;
 	}
 	

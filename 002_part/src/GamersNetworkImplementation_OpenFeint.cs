@@ -105,7 +105,7 @@ public class GamersNetworkImplementation_OpenFeint : IGamersNetworkReporter, IGa
 	
 	/// <summary>
 	/// If GetAchievements returns null no callback fires, so GamersNetwork keeps queuing
-	/// achievement reports.
+	/// achievement reports and loads again on its timer.
 	/// </summary>
 	private void _LoadAchievementInfos()
 	{
@@ -135,7 +135,9 @@ public class GamersNetworkImplementation_OpenFeint : IGamersNetworkReporter, IGa
 				}
 				loadedAchievement.openFeintID = curAchievement.Call< String >( "resourceID" );
 				resultList.Add( loadedAchievement );
+				curAchievement.Dispose();
 			}
+			achievements.Dispose();
 			_callbacks.achievementsLoadingSuccess( resultList );
 		}
 	}

@@ -14,9 +14,7 @@ public class LanguageSelector : MonoBehaviour {
     public void SetLanguage() {
         string language = string.Empty;
         
-        if (setFromGameCFG && GameCfgFile.Cfg.Get("language", ref language)) {
-            _SelectLanguage(language);
-
+        if (setFromGameCFG && GameCfgFile.Cfg.Get("language", ref language) && _SelectLanguage(language)) {
             return;
         }
 
@@ -24,8 +22,9 @@ public class LanguageSelector : MonoBehaviour {
             language = PlayerPrefs.GetString("language");
             if (language.Length > 0) {
                 Debug.Log("PlayerPref Language: " + language);
-                _SelectLanguage(language);
-                return;
+                if (_SelectLanguage(language)) {
+                    return;
+                }
             }
         }
 

@@ -186,8 +186,8 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
             Achievements.Instance.AllLevelsWithTruckDone.Report(100f);
         }
         
-        // Passed a level using only wood although other materials were available
-        if ((isSteelAvailable || isCableAvailable ||
+        // Passed a level with trucks using only wood although other materials were available
+        if (IsTrucksProvenThisPass() && (isSteelAvailable || isCableAvailable ||
              isConcreteAvailable))
         {
             List<BridgeLinkSaveData> links = BridgeController.Instance.GetCurrentBridgeLinks();

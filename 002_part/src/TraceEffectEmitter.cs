@@ -29,7 +29,7 @@ public class TraceEffectEmitter : MonoBehaviour {
 
         Vector3 posOffset;
         if (transformPosition) {
-            posOffset = transform.localToWorldMatrix.MultiplyPoint3x4(emitPosition);
+            posOffset = transform.localToWorldMatrix.MultiplyVector(emitPosition);
         } else {
             posOffset = emitPosition;
         }

@@ -71,7 +71,7 @@ public class TutorialButtonHandler : ButtonHandler
 		if (tutorialElement.elementsToHighlight.Length != tutorialElement.highlightPrefabs.Length) {
 			Debug.LogError("Length of elements to highlight and highlight prefabs does not match!");
 		}
-		for (int i = 0; i < tutorialElement.elementsToHighlight.Length; i++) {
+		for (int i = 0; i < Mathf.Min(tutorialElement.elementsToHighlight.Length, tutorialElement.highlightPrefabs.Length); i++) {
 			Transform elementToHightlight = tutorialElement.elementsToHighlight[i];
 			Transform highlightPrefab = tutorialElement.highlightPrefabs[i];
 			Transform highlightObject = (Transform)Instantiate(highlightPrefab, elementToHightlight.position, Quaternion.identity);

@@ -5,7 +5,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         private readonly object _wrapped;
 
@@ -13,6 +13,11 @@ namespace UnityEngine
         public AndroidJavaObject(object wrapped)
         {
             _wrapped = wrapped;
+        }
+
+        /// <summary>Stand-in only: no Java reference is held, so there is nothing to release.</summary>
+        public void Dispose()
+        {
         }
 
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public;

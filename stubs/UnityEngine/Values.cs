@@ -179,12 +179,13 @@ namespace UnityEngine
             return result;
         }
 
-        public Vector3 MultiplyPoint3x4(Vector3 p)
+        /// <summary>Rotates and scales a direction; the translation is left out.</summary>
+        public Vector3 MultiplyVector(Vector3 v)
         {
             return new Vector3(
-                _m[0] * p.x + _m[1] * p.y + _m[2] * p.z + _m[3],
-                _m[4] * p.x + _m[5] * p.y + _m[6] * p.z + _m[7],
-                _m[8] * p.x + _m[9] * p.y + _m[10] * p.z + _m[11]);
+                _m[0] * v.x + _m[1] * v.y + _m[2] * v.z,
+                _m[4] * v.x + _m[5] * v.y + _m[6] * v.z,
+                _m[8] * v.x + _m[9] * v.y + _m[10] * v.z);
         }
     }
 
