@@ -32,10 +32,10 @@ public class GfxTests : EngineTest
         shooter.TakeAndSaveScreenshotDeferred(new GameObject("C").AddComponent<Camera>(), path, 8, 4, new RenderTexture(8, 4, 24));
         Assert.False(File.Exists(path));
         Engine.Frame();
-        Assert.True(shooter.IsScreenshtoAvailable());
+        Assert.True(shooter.IsScreenshotAvailable());
         Assert.Equal(Png, File.ReadAllBytes(path).Take(4));
         Engine.Frame();
-        Assert.False(shooter.IsScreenshtoAvailable());
+        Assert.False(shooter.IsScreenshotAvailable());
     }
 
     [Fact]

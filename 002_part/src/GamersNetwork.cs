@@ -247,11 +247,11 @@ public class GamersNetwork : SingletonMonoBehaviour<GamersNetwork>, IGamersNetwo
 		}
 		string cleanID = this._implementation.GetImplementationID( achievement );
 		
-		GamersNetworkAchievement tmp;
-		if( _achievements.TryGetValue( cleanID, out tmp ) )
+		GamersNetworkAchievement registeredAchievement;
+		if( _achievements.TryGetValue( cleanID, out registeredAchievement ) )
 		{
 			_achievements.Remove( cleanID );
-			achievement._successfullyReportedPercentValue = tmp._successfullyReportedPercentValue;
+			achievement._successfullyReportedPercentValue = registeredAchievement._successfullyReportedPercentValue;
 		}
 		
 		_achievements.Add( cleanID, achievement );

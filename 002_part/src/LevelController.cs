@@ -255,11 +255,11 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
         }
     }
 
-    private bool _ContainsLink(List<BridgeLinkSaveData> ll, int x1, int y1, int x2, int y2)
+    private bool _ContainsLink(List<BridgeLinkSaveData> links, int x1, int y1, int x2, int y2)
     {
-        foreach (var l in ll)
+        foreach (var link in links)
         {
-            if (_LinkMatchesEitherDirection(l, x1, y1, x2, y2))
+            if (_LinkMatchesEitherDirection(link, x1, y1, x2, y2))
             {
                 return true;
             }
@@ -267,19 +267,19 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
         return false;
     }
     
-    private bool _LinkMatchesEitherDirection(BridgeLinkSaveData l, int x1, int y1, int x2, int y2)
+    private bool _LinkMatchesEitherDirection(BridgeLinkSaveData link, int x1, int y1, int x2, int y2)
     {
-        return _LinkMatches(l, x1, y1, x2, y2) || _LinkMatches(l, x2, y2, x1, y1);
+        return _LinkMatches(link, x1, y1, x2, y2) || _LinkMatches(link, x2, y2, x1, y1);
     }
     
-    private bool _LinkMatches(BridgeLinkSaveData l, int x1, int y1, int x2, int y2)
+    private bool _LinkMatches(BridgeLinkSaveData link, int x1, int y1, int x2, int y2)
     {
         // Float endpoints are rounded to the nearest integer before comparing, so small drift
         // still matches.
-        bool match1 = Mathf.RoundToInt(l.posFrom.x) == x1
-            && Mathf.RoundToInt(l.posFrom.y) == y1;
-        bool match2 = Mathf.RoundToInt(l.posTo.x) == x2
-            && Mathf.RoundToInt(l.posTo.y) == y2;
+        bool match1 = Mathf.RoundToInt(link.posFrom.x) == x1
+            && Mathf.RoundToInt(link.posFrom.y) == y1;
+        bool match2 = Mathf.RoundToInt(link.posTo.x) == x2
+            && Mathf.RoundToInt(link.posTo.y) == y2;
             
         return match1 && match2;
     }
@@ -448,17 +448,17 @@ public class LevelController : SingletonMonoBehaviour<LevelController>
 			
 		tk2dTextMesh labelTitle,labelSubtitle;
 			
-		tk2dTextMesh[] ts = currentAchievementPopupGUI.GetComponentsInChildren<tk2dTextMesh>();
+		tk2dTextMesh[] textMeshes = currentAchievementPopupGUI.GetComponentsInChildren<tk2dTextMesh>();
 		// The prefab needs at least two tk2dTextMesh children. The title is found by name, and the
 		// other mesh becomes the subtitle.
-		if(ts[0].name == "Text_AchievementTitle"){
-			labelTitle = ts[0];
-			labelSubtitle = ts[1];
+		if(textMeshes[0].name == "Text_AchievementTitle"){
+			labelTitle = textMeshes[0];
+			labelSubtitle = textMeshes[1];
 		}
         else
         {
-			labelTitle = ts[1];
-			labelSubtitle = ts[0];
+			labelTitle = textMeshes[1];
+			labelSubtitle = textMeshes[0];
 		}
             
 		// Falls back to the network ID when there is no title.

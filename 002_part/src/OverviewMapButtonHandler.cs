@@ -314,7 +314,7 @@ public class OverviewMapButtonHandler : ButtonHandler
 		// score of 1200 becomes "Total: 1200".
 		string scoreString = totalScore.Replace("{totalscore}", _globalScore.ToString());
 		
-		Facebook_Feed whisFeed = new Facebook_Feed(
+		Facebook_Feed feed = new Facebook_Feed(
             null,
             feedname,
             feedcaption,
@@ -325,7 +325,7 @@ public class OverviewMapButtonHandler : ButtonHandler
 		// The checker lives as a component on this object. Success and cancel close the dialog,
 		// while failure leaves it open showing the error text.
 		_transactionChecker = gameObject.AddComponent<FacebookTransactionChecker>();
-		_transactionChecker.Initialize(whisFeed, null, OnSuccess, OnFail, OnCancel);
+		_transactionChecker.Initialize(feed, null, OnSuccess, OnFail, OnCancel);
 	}
 	
 	internal void OnSuccess()

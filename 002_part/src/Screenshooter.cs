@@ -112,7 +112,7 @@ public class Screenshooter : SingletonMonoBehaviour<Screenshooter>
 	    _deferredPath = path;
     }
     
-    public bool IsScreenshtoAvailable() {
+    public bool IsScreenshotAvailable() {
     	return _isScreenshotAvailable;
     }
     

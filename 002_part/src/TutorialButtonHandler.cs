@@ -72,9 +72,9 @@ public class TutorialButtonHandler : ButtonHandler
 			Debug.LogError("Length of elements to highlight and highlight prefabs does not match!");
 		}
 		for (int i = 0; i < Mathf.Min(tutorialElement.elementsToHighlight.Length, tutorialElement.highlightPrefabs.Length); i++) {
-			Transform elementToHightlight = tutorialElement.elementsToHighlight[i];
+			Transform elementToHighlight = tutorialElement.elementsToHighlight[i];
 			Transform highlightPrefab = tutorialElement.highlightPrefabs[i];
-			Transform highlightObject = (Transform)Instantiate(highlightPrefab, elementToHightlight.position, Quaternion.identity);
+			Transform highlightObject = (Transform)Instantiate(highlightPrefab, elementToHighlight.position, Quaternion.identity);
 			Vector3 p = highlightObject.position;
 			// Depth is fixed at 3 whatever the highlighted element's own z is.
 			p.z = 3.0f;
