@@ -20,8 +20,6 @@ public static class Bytes {
         var binForm = new BinaryFormatter();
         memStream.Write(bytes, 0, bytes.Length);
         memStream.Seek(0, SeekOrigin.Begin);
-        var obj = binForm.Deserialize(memStream);
-
-        return obj;
+        return binForm.Deserialize(memStream);
     } 
 }

@@ -26,8 +26,7 @@ public class DefaultScreenshots : SingletonMonoBehaviour<DefaultScreenshots>
             // Width is 1.5 times that, also rounded down to 16. For example, a 720 screen gives
             // 240 high and 360 & ~15 = 352 wide.
             int height = Mathf.Min(Screen.height/3, 256) & ~15;
-            Vector2 size = new Vector2(Mathf.RoundToInt(height*1.5f) & ~15, height);
-            return size;
+            return new Vector2(Mathf.RoundToInt(height*1.5f) & ~15, height);
         }
     }
     
@@ -69,23 +68,23 @@ public class DefaultScreenshots : SingletonMonoBehaviour<DefaultScreenshots>
             Debug.LogError("No placeholder slot screenshot defined!");
         }
         // These checks only log; play continues with the wrong array.
-        if (region0DefaultScreenshots.Length != 6)
+        if (region0DefaultScreenshots.Length != LevelLoader.LEVEL_COUNT)
         {
             Debug.LogError("Invalid number of default screenshots for regions!");
         }
-        if (region1DefaultScreenshots.Length != 6)
+        if (region1DefaultScreenshots.Length != LevelLoader.LEVEL_COUNT)
         {
             Debug.LogError("Invalid number of default screenshots for regions!");
         }
-        if (region2DefaultScreenshots.Length != 6)
+        if (region2DefaultScreenshots.Length != LevelLoader.LEVEL_COUNT)
         {
             Debug.LogError("Invalid number of default screenshots for regions!");
         }
-        if (region3DefaultScreenshots.Length != 6)
+        if (region3DefaultScreenshots.Length != LevelLoader.LEVEL_COUNT)
         {
             Debug.LogError("Invalid number of default screenshots for regions!");
         }
-        if (region4DefaultScreenshots.Length != 6)
+        if (region4DefaultScreenshots.Length != LevelLoader.LEVEL_COUNT)
         {
             Debug.LogError("Invalid number of default screenshots for regions!");
         }

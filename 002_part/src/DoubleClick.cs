@@ -27,8 +27,7 @@ public class DoubleClick {
     }
     
     public bool ClickWithRealtimeSinceStartup() {
-        float realtime = Time.realtimeSinceStartup;
-        return Click(realtime);
+        return Click(Time.realtimeSinceStartup);
     }
 
     bool HasNeverBeenClicked() {

@@ -205,8 +205,7 @@ public class GamersNetwork : SingletonMonoBehaviour<GamersNetwork>, IGamersNetwo
 			// pending.
 			leaderboard._reportScoreLater = -1;
 			leaderboard._currentlyReportingScore = score;
-			GamersNetworkError error = _implementation.ReportLeaderboardScore( leaderboard, score );
-			return error;
+			return _implementation.ReportLeaderboardScore( leaderboard, score );
 		}
 		else
 		{
@@ -305,8 +304,7 @@ public class GamersNetwork : SingletonMonoBehaviour<GamersNetwork>, IGamersNetwo
 			{
 				achievement._currentlyReportingPercentValue = percent;
 				achievement._reportPercentValueLater = -1;
-				GamersNetworkError error = _implementation.ReportAchievement( achievement, percent );
-				return error;
+				return _implementation.ReportAchievement( achievement, percent );
 			}
 			else
 			{

@@ -114,11 +114,10 @@ public class LevelLoader : SingletonMonoBehaviour<LevelLoader>
     /// </summary>
     public string GetLocalizedLevelInfoLength(int region, int level)
     {
-        string dataString = string.Format("{0}{1}",
+        return string.Format("{0}{1}",
             _GetLength(region, level),
             Localizer.Instance.Text("LC_Region_Length_Unit")
         );
-        return dataString;
     }
 
     private string _GetLevelInfoColumn(int region, int level, int column)
@@ -152,9 +151,7 @@ public class LevelLoader : SingletonMonoBehaviour<LevelLoader>
     /// </summary>
     public string GetLocalizedLevelInfoMaterial(int region, int level)
     {
-        string dataString = Localizer.Instance.Text("LC_Region_Info_Materials");
-                              
-        return dataString;
+        return Localizer.Instance.Text("LC_Region_Info_Materials");
     }
 
     public bool IsWoodAvailable(int region, int level)

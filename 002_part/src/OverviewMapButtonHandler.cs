@@ -51,7 +51,7 @@ public class OverviewMapButtonHandler : ButtonHandler
 		ReferenceChecker.Check(gameObject, facebookDialogPrefab);
 		// One button per region index. _EnableAvailableRegions reads buttons[0] to
 		// buttons[NumRegions - 1], so fewer than five throws there.
-		if (regionButtons.Length != 5) {
+		if (regionButtons.Length != NumRegions) {
 			Debug.LogError("Wrong number of region buttons assigned");
 		}
 		foreach (SpriteButton button in regionButtons) {

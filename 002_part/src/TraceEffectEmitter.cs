@@ -38,7 +38,7 @@ public class TraceEffectEmitter : MonoBehaviour {
         if (_isEmitObjectPoolable) {
             ObjectPoolController.Instantiate(emitObject, position, rotation);
         } else {
-            GameObject.Instantiate((UnityEngine.Object) emitObject, position, rotation);
+            GameObject.Instantiate(emitObject, position, rotation);
         }
     }
 
